@@ -5,7 +5,6 @@ using BrariVan.Core.DataAccess;
 using BrariVan.Core.DAO;
 using BrariVan.Framework.Component;
 using BrariVan.Framework.ErrorHandling;
-using BrariVan.Utility.CodeGeneration;
 using BrariVan.Utility.Common;
 using BrariVan.Utility.Common.Logging;
 

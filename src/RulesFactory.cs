@@ -5,6 +5,7 @@ using BrariVan.Framework.ErrorHandling;
 using BrariVan.Utility.Common;
 using BrariVan.Utility.Common.Logging;
 using System;
+using System.Diagnostics;
 
 namespace BrariVan.Core.Rules
 {

@@ -11,7 +11,7 @@ namespace BrariVan.Core.Rules
     ///	A Remote Gateway of the <see cref="Rules"/> component.
     /// </summary>
     /// <roseuid>51B05C5100BC</roseuid>
-    public class RulesInterceptor : Rules
+    public class RulesWrapper : Rules
     {
         #region API wrapper...
 
@@ -20,82 +20,180 @@ namespace BrariVan.Core.Rules
         {
             // Every call forwards the credentials captured in OnInit. After Dispose,
             // SecureDelegator is null and calls through it fail.
+            if (Observer != null)
+            {
+                Observer.PreExecutePolicy(context, policyId, ruleArgs);
+            }
             ExecutionResult result = SecureDelegator.ExecutePolicy(_credentials, context, policyId, ruleArgs);
+            if (Observer != null)
+            {
+                Observer.PostExecutePolicy(context, policyId, ruleArgs);
+            }
             return result;
         }
 
         /// <inheritdoc />
         public override ExecutionResult ExecutePolicy(RulesPolicy policy, RuleArgs ruleArgs)
         {
+            if (Observer != null)
+            {
+                Observer.PreExecutePolicy(policy, ruleArgs);
+            }
             ExecutionResult result = SecureDelegator.ExecutePolicy(_credentials, policy, ruleArgs);
+            if (Observer != null)
+            {
+                Observer.PostExecutePolicy(policy, ruleArgs);
+            }
             return result;
         }
 
         /// <inheritdoc />
         public override ExecutionResult ExecutePolicy(string context, RuleArgs ruleArgs, PolicyQuery policyQuery)
         {
+            if (Observer != null)
+            {
+                Observer.PreExecutePolicy(context, ruleArgs, policyQuery);
+            }
             ExecutionResult result = SecureDelegator.ExecutePolicy(_credentials, context, ruleArgs, policyQuery);
+            if (Observer != null)
+            {
+                Observer.PostExecutePolicy(context, ruleArgs, policyQuery);
+            }
             return result;
         }
 
         /// <inheritdoc />
         public override RulesPolicyCollection FindPolicies(DBSession dbSession, string context, PolicyQuery policyQuery)
         {
+            if (Observer != null)
+            {
+                Observer.PreFindPolicies(dbSession, context, policyQuery);
+            }
             RulesPolicyCollection result = SecureDelegator.FindPolicies(_credentials, dbSession, context, policyQuery);
+            if (Observer != null)
+            {
+                Observer.PostFindPolicies(dbSession, context, policyQuery);
+            }
             return result;
         }
 
         /// <inheritdoc />
         public override bool TryGetPolicy(DBSession dbSession, string context, PolicyQuery policyQuery, out RulesPolicy resultPolicy)
         {
+            if (Observer != null)
+            {
+                Observer.PreTryGetPolicy(dbSession, context, policyQuery, out resultPolicy);
+            }
             bool result = SecureDelegator.TryGetPolicy(_credentials, dbSession, context, policyQuery, out resultPolicy);
+            if (Observer != null)
+            {
+                RulesPolicy observedPolicy;
+                Observer.PostTryGetPolicy(dbSession, context, policyQuery, out observedPolicy);
+            }
             return result;
         }
 
         /// <inheritdoc />
         public override void PersistPolicy(DBSession dbSession, RulesPolicy policy)
         {
+            if (Observer != null)
+            {
+                Observer.PrePersistPolicy(dbSession, policy);
+            }
             SecureDelegator.PersistPolicy(_credentials, dbSession, policy);
+            if (Observer != null)
+            {
+                Observer.PostPersistPolicy(dbSession, policy);
+            }
         }
 
         /// <inheritdoc />
         public override void DeletePolicy(DBSession dbSesion, RulesPolicy policy)
         {
+            if (Observer != null)
+            {
+                Observer.PreDeletePolicy(dbSesion, policy);
+            }
             SecureDelegator.DeletePolicy(_credentials, dbSesion, policy);
+            if (Observer != null)
+            {
+                Observer.PostDeletePolicy(dbSesion, policy);
+            }
         }
 
         /// <inheritdoc />
         public override RulesPolicy CreatePolicy(DBSession dbSession, RulesPolicy policy)
         {
+            if (Observer != null)
+            {
+                Observer.PreCreatePolicy(dbSession, policy);
+            }
             RulesPolicy result = SecureDelegator.CreatePolicy(_credentials, dbSession, policy);
+            if (Observer != null)
+            {
+                Observer.PostCreatePolicy(dbSession, policy);
+            }
             return result;
         }
 
         /// <inheritdoc />
         public override bool IsDuplicatePolicyCriteria(DBSession dbSession, RulesPolicy policy, out RulesPolicy duplicatePolicy)
         {
+            if (Observer != null)
+            {
+                Observer.PreIsDuplicatePolicyCriteria(dbSession, policy, out duplicatePolicy);
+            }
             bool result = SecureDelegator.IsDuplicatePolicyCriteria(_credentials, dbSession, policy, out duplicatePolicy);
+            if (Observer != null)
+            {
+                RulesPolicy observedPolicy;
+                Observer.PostIsDuplicatePolicyCriteria(dbSession, policy, out observedPolicy);
+            }
             return result;
         }
 
         /// <inheritdoc />
         public override bool IsDuplicatePolicyName(DBSession dbSession, RulesPolicy policy)
         {
+            if (Observer != null)
+            {
+                Observer.PreIsDuplicatePolicyName(dbSession, policy);
+            }
             bool result = SecureDelegator.IsDuplicatePolicyName(_credentials, dbSession, policy);
+            if (Observer != null)
+            {
+                Observer.PostIsDuplicatePolicyName(dbSession, policy);
+            }
             return result;
         }
 
         /// <inheritdoc />
         public override bool HavePoliciesBeenCreated(DBSession dbSession, string context)
         {
+            if (Observer != null)
+            {
+                Observer.PreHavePoliciesBeenCreated(dbSession, context);
+            }
             bool result = SecureDelegator.HavePoliciesBeenCreated(_credentials, dbSession, context);
+            if (Observer != null)
+            {
+                Observer.PostHavePoliciesBeenCreated(dbSession, context);
+            }
             return result;
         }
 
         /// <inheritdoc />
         public override void ForcePolicyCacheStaleCheck(string context)
         {
+            if (Observer != null)
+            {
+                Observer.PreForcePolicyCacheStaleCheck(context);
+            }
             SecureDelegator.ForcePolicyCacheStaleCheck(_credentials, context);
+            if (Observer != null)
+            {
+                Observer.PostForcePolicyCacheStaleCheck(context);
+            }
         }
 
         #endregion
@@ -108,6 +206,8 @@ namespace BrariVan.Core.Rules
             // The cast throws if initData is not SecurityCredentials; null is accepted and stored
             // as is.
             _credentials = (SecurityCredentials)initData;
+            Type implementationClassType = Type.GetType(Rules.ConfigurationManager.DeploymentSpec.ImplementationClass);
+            SecureDelegator = (IRulesSecureDelegator)Activator.CreateInstance(implementationClassType);
         }
 
         /// <inheritdoc />
