@@ -13,12 +13,11 @@ namespace BrariVan.Core.DataAccess
         /// </summary>
         public DateTime ToLocalDateTime(DateTime value, bool isUniversal)
         {
-            DateTime result = DateTime.SpecifyKind(value, DateTimeKind.Local);
             if (isUniversal)
             {
-                result = DateTime.SpecifyKind(value, DateTimeKind.Utc).ToLocalTime();
+                return DateTime.SpecifyKind(value, DateTimeKind.Utc).ToLocalTime();
             }
-            return result;
+            return DateTime.SpecifyKind(value, DateTimeKind.Local);
         }
 
         /// <summary>
