@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Reflection;
 using BrariVan.Core.BOM.Rules;
@@ -53,8 +54,9 @@ namespace BrariVan.Core.Rules
             ContextAuthority result;
             try
             {
-                // The first check runs without the lock, and the lock with a second check keeps
-                // two threads from creating and adding the same context.
+                // The first check runs without the lock, which the concurrent dictionary allows, and
+                // the lock with a second check keeps two threads from creating and adding the same
+                // context.
                 if (ContextAuthoritiesByContext.ContainsKey(context))
                 {
                     result = ContextAuthoritiesByContext[context];
@@ -298,7 +300,7 @@ namespace BrariVan.Core.Rules
         /// <summary>
         /// Static, so cached authorities live for the whole application domain.
         /// </summary>
-        private static IDictionary<String, ContextAuthority> ContextAuthoritiesByContext = new Dictionary<String, ContextAuthority>();
+        private static IDictionary<String, ContextAuthority> ContextAuthoritiesByContext = new ConcurrentDictionary<String, ContextAuthority>();
 
         private String _context;
 

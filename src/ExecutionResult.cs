@@ -72,8 +72,9 @@ namespace BrariVan.Core.Rules
         {
             // The parent is set before the flag so the failure climbs to the whole tree.
             childResult._parent = this;
-            // Any child without success, including a skipped one, counts as a failure.
-            if (!childResult.WasSuccess)
+            // Any child without success, including a skipped one, counts as a failure, and so do
+            // failures below a successful child.
+            if (!childResult.WasSuccess || childResult.HasChildFailures)
             {
                 this.HasChildFailures = true;
             }

@@ -132,6 +132,9 @@ namespace BrariVan.Core.Rules
 
         public void Refresh()
         {
+            // The time is taken before the load, so a change saved during the load compares newer
+            // than this and is found by the next stale check.
+            DateTime refreshStartDate = DateTime.Now;
             _policies = GetAllEnabledPolicies();
 
             // Refresh clears all entries, including those loaded on demand by GetPolicy.
@@ -143,9 +146,7 @@ namespace BrariVan.Core.Rules
             }
 
             _isInvalidated = false;
-            // The time is taken after the load, so a change saved during the load can compare
-            // older than this and be missed.
-            _lastRefreshDate = DateTime.Now;
+            _lastRefreshDate = refreshStartDate;
             _nextStaleCheckDate = _lastRefreshDate + _staleCheckInterval;
         }
 

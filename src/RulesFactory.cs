@@ -139,11 +139,14 @@ namespace BrariVan.Core.Rules
                     if (_observerClassType != null)
                     {
                         // One observer instance is created lazily and shared by every Rules
-                        // instance this factory returns. This check and assignment are outside the
-                        // lock.
-                        if (Observer == null)
+                        // instance this factory returns. The lock keeps two first calls from
+                        // creating two observers.
+                        lock (FactoryInitializationLock)
                         {
-                            Observer = (AbstractRulesObserver)Activator.CreateInstance(_observerClassType);
+                            if (Observer == null)
+                            {
+                                Observer = (AbstractRulesObserver)Activator.CreateInstance(_observerClassType);
+                            }
                         }
 
                         result.Observer = Observer;

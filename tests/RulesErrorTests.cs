@@ -64,6 +64,12 @@ namespace BrariVan.Core.Rules.Tests
                 Assert.Equal("Policy " + created.Name + " True/True/True [Rule Skip False/False/False, Rule Approve False/False/False, " +
                              "Rule Approve True/True/True [Action Notify False/False/False, Action Notify True/True/False notified for ContextSpecific]]",
                              RulesJobTests.Describe(result));
+
+                Rule onlyRule = TestDatabase.NewRule("Approve", "Notify");
+                onlyRule.Actions.First().IsEnabled = false;
+                RulesPolicy withDisabledActionOnly = rules.CreatePolicy(session, TestDatabase.NewPolicy(onlyRule));
+
+                Assert.True(rules.ExecutePolicy("Orders", withDisabledActionOnly.Id, RulesJobTests.Args(session)).HasChildFailures);
             }
         }
 

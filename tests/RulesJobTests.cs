@@ -1,11 +1,13 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Xml.Linq;
 using BrariVan.Core.BOM.Rules;
 using BrariVan.Core.Configuration;
 using BrariVan.Core.DAO.Rules;
 using BrariVan.Core.DataAccess;
 using BrariVan.Framework.Component;
+using Microsoft.Data.Sqlite;
 using Xunit;
 
 namespace BrariVan.Core.Rules.Tests
@@ -229,7 +231,7 @@ namespace BrariVan.Core.Rules.Tests
         }
 
         [Fact]
-        public void AForcedStaleCheckSeesAChangeStoredByAnotherProcess()
+        public async Task AForcedStaleCheckSeesAChangeStoredByAnotherProcess()
         {
             using (Rules rules = GetRules())
             using (DBSession session = TestDatabase.Open())
@@ -246,6 +248,28 @@ namespace BrariVan.Core.Rules.Tests
 
                 Assert.Empty(Find(rules, session, oldCriteria));
                 Assert.Equal(created.Id, Find(rules, session, created.Criteria).Single().Id);
+
+                // A change stamped while the cache loads, and stored after the load has read, is
+                // seen too: the lock holds the load back until the stamp has been taken.
+                oldCriteria = created.Criteria;
+                rules.PersistPolicy(session, created);
+                using (SqliteCommand command = new SqliteCommand("BEGIN EXCLUSIVE", session.Connection))
+                {
+                    command.ExecuteNonQuery();
+                }
+                Task load = Task.Run(() => Find(rules, session, oldCriteria));
+                await Task.Delay(500);
+                created.LastModifiedDate = DateTime.Now;
+                using (SqliteCommand command = new SqliteCommand("ROLLBACK", session.Connection))
+                {
+                    command.ExecuteNonQuery();
+                }
+                await load;
+                created.Criteria = oldCriteria + "-changed";
+                RulesPolicyDAO.Instance().Persist(session, created);
+                rules.ForcePolicyCacheStaleCheck("Orders");
+
+                Assert.Empty(Find(rules, session, oldCriteria));
             }
         }
 
