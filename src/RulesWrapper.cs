@@ -257,7 +257,7 @@ namespace BrariVan.Core.Rules
         }
 
         /// <summary>
-        /// This is static, so the log-once state is shared by all interceptor instances.
+        /// This is static, so the log-once state is shared by all wrapper instances.
         /// </summary>
         private static bool _logOnReleaseError = true;
 
@@ -340,7 +340,7 @@ namespace BrariVan.Core.Rules
             }
             set
             {
-                // For the Interceptor we simply do nothing because this should only be a local host wrapper instance.
+                // For the wrapper we simply do nothing because this should only be a local host wrapper instance.
             }
         }
 
@@ -353,7 +353,7 @@ namespace BrariVan.Core.Rules
             }
             set
             {
-                // For the Interceptor we simply do nothing because this should only be a local host wrapper instance.
+                // For the wrapper we simply do nothing because this should only be a local host wrapper instance.
             }
         }
 
