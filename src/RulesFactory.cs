@@ -115,7 +115,6 @@ namespace BrariVan.Core.Rules
                     }
                 }
 
-                result = null;
                 if (_wrapperImplementationClassType != null)
                 {
                     // A new instance is created on every call; only the loaded types are cached.
