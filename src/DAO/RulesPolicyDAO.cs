@@ -81,7 +81,7 @@ namespace BrariVan.Core.DAO.Rules
                 {
                     if (reader.Read() && !reader.IsDBNull(0))
                     {
-                        lastModifiedDate = DateTime.SpecifyKind(reader.GetDateTime(0), DateTimeKind.Utc);
+                        lastModifiedDate = reader.GetDateTime(0);
                     }
                 }
             }
